@@ -16,9 +16,9 @@ public class Leaderboard : MonoBehaviour {
 	public GameObject webGLGameObject;
 	public LeaderboardEntry userRankLeaderboardEntry;
 
-	string addScoreUrl = "http://203.0.113.10/add_score.php";
-	string topScoresUrl = "http://203.0.113.10/top_scores.php";
-	string getRankUrl = "http://203.0.113.10/get_rank.php";
+	public string addScoreUrl = "http://203.0.113.10/add_score.php";
+	public string topScoresUrl = "http://203.0.113.10/top_scores.php";
+	public string getRankUrl = "http://203.0.113.10/get_rank.php";
 	string privateKey = "YOUR_PRIVATE_KEY";
 
 	List<LeaderboardScore> leaderboardScores;
