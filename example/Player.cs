@@ -78,7 +78,9 @@ public static class Player
 				Find(words[1]).GetComponent<InputField>().text = string.Join(" ", words.Skip(2));
 				break;
 			case "velocity":
-				UnityEngine.Object.FindObjectOfType<LongBoardControls>().RB.velocity = new Vector3(Number(words[1]), Number(words[2]), Number(words[3]));
+				Rigidbody body = UnityEngine.Object.FindObjectOfType<LongBoardControls>().RB;
+				Vector3 velocity = new Vector3(Number(words[1]), Number(words[2]), Number(words[3]));
+				Host.AtNextPhysicsStep(() => body.velocity = velocity);
 				break;
 			case "show":
 				Show();

@@ -129,11 +129,13 @@ public static class Scenes
 		go.tag = "Player";
 		go.transform.position = new Vector3(0, 0.25f, 3);
 		Rigidbody rb = go.AddComponent<Rigidbody>();
+		rb.mass = 30;
 		Box(go, Vector3.zero, new Vector3(0.5f, 0.2f, 1.2f), false);
 		LongBoardControls board = go.AddComponent<LongBoardControls>();
 		board.RB = rb;
 		board.anim = go.AddComponent<Animator>();
-		board.tractionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+		board.turnSlidePower = 50;
+		board.tractionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 0), new Keyframe(1, 1));
 		board.fTracksPoint = Child(go, "FrontTruck", 0, -0.15f, 0.4f).transform;
 		board.bTracksPoint = Child(go, "BackTruck", 0, -0.15f, -0.4f).transform;
 		board.frontEdgeDetect = Child(go, "FrontEdge", 0, 0, 1.5f).transform;
@@ -345,6 +347,7 @@ public static class Scenes
 		road.objectiveFreq = 2;
 		road.bbRaccoonFreq = 4;
 		road.bbRaccoonDeliveryDistance = 2;
+		road.endlessQueueSize = 10;
 		road.startSegemnt = Segment(Root("StartSegment"), 0).GetComponent<RoadSegment>();
 
 		GameObject effect = Host.Prefab("Sparkle");

@@ -21,6 +21,7 @@ namespace UnityEngine
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour owner, string method, double at)> _invokes = new List<(MonoBehaviour, string, double)>();
         static readonly List<(Object obj, double at)> _destroys = new List<(Object, double)>();
+        static readonly List<Action> _physicsActions = new List<Action>();
         static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
         internal static double time, unscaledTime, deltaTime, fixedAccumulator;
         internal static bool inFixedStep;
@@ -40,6 +41,9 @@ namespace UnityEngine
         public static void ClipEvent(Animator animator, string parameter, float seconds, string message) =>
             animator.clipEvents.Add((parameter, seconds, message));
 
+        /// <summary>Runs the action in the next physics step, as a force of the world (slope, gravity) would act.</summary>
+        public static void AtNextPhysicsStep(Action action) => _physicsActions.Add(action);
+
         public static void SetAxis(string name, float value) => Input.axes[name] = value;
         public static void Press(string button) => Input.pendingDown.Add(button);
         public static void Release(string button) => Input.pendingUp.Add(button);
@@ -54,6 +58,7 @@ namespace UnityEngine
             _coroutines.Clear();
             _invokes.Clear();
             _destroys.Clear();
+            _physicsActions.Clear();
             Input.Clear();
             SceneManager.Clear();
             Physics.touching.Clear();
@@ -80,6 +85,8 @@ namespace UnityEngine
                 inFixedStep = true;
                 ForEachScript("FixedUpdate");
                 Physics.Step(Time.fixedDeltaTime);
+                _physicsActions.ForEach(a => a());
+                _physicsActions.Clear();
                 inFixedStep = false;
             }
 
