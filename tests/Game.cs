@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -36,6 +37,40 @@ static class Game
 			Console.SetOut(console);
 		}
 		return output.ToString();
+	}
+
+	/// <summary>Puts the board at a spot, heading along z, before riding it with `velocity`.</summary>
+	public static void Place(float x, float z, float y = 0.25f)
+	{
+		Board.transform.position = new Vector3(x, y, z);
+		Board.transform.rotation = Quaternion.identity;
+	}
+
+	/// <summary>A plain solid box in the running scene, as a scene's obstacle or ground would be.</summary>
+	public static GameObject Block(string name, Vector3 position, Vector3 size)
+	{
+		var block = new GameObject(name);
+		block.transform.position = position;
+		block.AddComponent<BoxCollider>().size = size;
+		return block;
+	}
+
+	/// <summary>A flat test ground far from the road, with a one-unit gap at z 900, and the board on it at z 600.</summary>
+	public static void Track()
+	{
+		Block("TrackA", new Vector3(0, -0.5f, 700), new Vector3(400, 1, 400));
+		Block("TrackB", new Vector3(0, -0.5f, 1001), new Vector3(400, 1, 200));
+		Place(0, 600);
+	}
+
+	/// <summary>Rides the board over the oldest segment start not yet passed, on the road's own heading.</summary>
+	public static void PassNextSegmentStart()
+	{
+		Transform start = Object.FindObjectsOfType<SegmentStartTrigger>()[0].transform;
+		Board.transform.position = start.position - start.forward * 2 + Vector3.up * -0.25f;
+		Board.transform.rotation = start.rotation;
+		Vector3 v = start.forward * 25;
+		Run(FormattableString.Invariant($"velocity {v.x} {v.y} {v.z}"), "frames 9");
 	}
 
 	public static GameObject Find(string name) => GameObject.Find(name);

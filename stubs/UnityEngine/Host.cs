@@ -145,7 +145,7 @@ namespace UnityEngine
             if (mb.enabled && !mb.Dead) Call(mb, "OnEnable", null);
         }
 
-        /// <summary>Finds the method by name (any access, no parameter or one) and calls it; Unity logs what a script throws.</summary>
+        /// <summary>Finds the method by name (any access, one parameter at most but for optional ones) and calls it; Unity logs what a script throws.</summary>
         internal static void Call(MonoBehaviour target, string name, object arg)
         {
             Type type = target.GetType();
@@ -153,12 +153,12 @@ namespace UnityEngine
             {
                 for (Type t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
                     method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
+                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Skip(1).All(p => p.IsOptional));
                 _methods[(type, name)] = method;
             }
             if (method == null) return;
             ParameterInfo[] ps = method.GetParameters();
-            object[] args = ps.Length == 0 ? null : new[] { Convert(arg, ps[0].ParameterType) };
+            object[] args = ps.Select((p, i) => i == 0 && arg != null ? Convert(arg, p.ParameterType) : p.IsOptional ? p.DefaultValue : null).ToArray();
             try
             {
                 method.Invoke(target, args);
