@@ -100,7 +100,7 @@ public static class Scenes
 			looks[i].SetActive(i == 0);
 			service.songs.Add(new BackgroundSong { name = names[i], audioClip = Clip(names[i], 120f), postProcessingProfileObject = looks[i] });
 		}
-		go.AddComponent<ColorSchemeChanger>().PostPro = looks;
+		Child(go, "ColorScheme").AddComponent<ColorSchemeChanger>().PostPro = looks;
 	}
 
 	static void BuildGame()
