@@ -65,7 +65,7 @@ public static class Player
 				break;
 			case "click":
 				Button button = Find(words[1])?.GetComponent<Button>();
-				if (button != null && button.interactable) button.onClick.Invoke();
+				if (button != null && button.IsInteractable()) button.onClick.Invoke();
 				else Console.WriteLine("no button to click: " + words[1]);
 				break;
 			case "send":

@@ -45,7 +45,7 @@ public class DeathAndCameraTests
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(death + Game.Run("frames 120"), "Top Scores Error"));
 		Assert.Equal(1200, Game.Score.GetScore());
 
-		Game.Run("click Retry", "frames 50");
+		Game.Run("press Cancel", "frames 1", "release Cancel", "frames 1", "click Retry", "frames 50");
 		Assert.Equal((1f, 0f), (Time.timeScale, Game.Score.GetScore()));
 		Assert.True(Game.Board.TakingInput);
 	}

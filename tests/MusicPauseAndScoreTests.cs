@@ -43,7 +43,7 @@ public class MusicPauseAndScoreTests
 		Game.Run("velocity 0 0 25", "frames 100");
 		Assert.Equal(300, LowPass());
 		Assert.True(Game.Find<AudioSource>("DeathSFX").isPlaying);
-		Game.Run("click Retry", "frames 90");
+		Game.Run("press Cancel", "frames 1", "release Cancel", "frames 1", "click Retry", "frames 90");
 		Assert.Equal(22000, LowPass());
 	}
 

@@ -37,7 +37,7 @@ public class RadioTests
 		Assert.NotEqual("RadioLook1", Look(radio));
 		Assert.Equal("Bins at Dawn - Ringtail", song.text);
 
-		Game.Run("click PauseExit", "frames 70");
+		Game.Run("axis Pause 1", "frames 2", "axis Pause 0", "click PauseExit", "frames 70");
 		Assert.False(station.isPlaying);
 		Assert.Equal("Start", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 

@@ -75,12 +75,12 @@ public class TitleAndSessionTests
 		Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
 		Game.Score.BumpScore(1234.4f);
-		string retried = Game.Run("frames 100", "click PauseRetry", "frames 2");
+		string retried = Game.Run("frames 100", "axis Pause 1", "frames 2", "axis Pause 0", "click PauseRetry", "frames 2");
 		Assert.Contains("level_complete level_index=1 score=1234 seconds_played=5 exit_reason=retry", retried);
 		Assert.Contains("game_mode=original", retried);
 		Assert.Equal(0, Game.Score.GetScore());
 
-		string exited = Game.Run("frames 60", "click PauseExit", "frames 70");
+		string exited = Game.Run("frames 60", "axis Pause 1", "frames 2", "axis Pause 0", "click PauseExit", "frames 70");
 		Assert.Contains("seconds_played=1 exit_reason=exit", exited);
 		Assert.Equal("Start", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Game.Run("frames 15");

@@ -63,6 +63,18 @@ namespace UnityEngine.UI
 
         public bool interactable = true;
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        /// <summary>Interactable, and so are the canvas groups above it (up to one that ignores its parents).</summary>
+        public bool IsInteractable()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (CanvasGroup group in t.gameObject.components.OfType<CanvasGroup>())
+                {
+                    if (!group.interactable) return false;
+                    if (group.ignoreParentGroups) return interactable;
+                }
+            return interactable;
+        }
     }
 
     public class InputField : Behaviour
