@@ -246,7 +246,7 @@ namespace UnityEngine
             int index = pendingScene;
             pendingScene = -1;
             foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(go);
-            activeScene = new Scene(_scenes[index].name, index);
+            activeScene = new Scene(_scenes[index].name);
             _scenes[index].build();
             SceneManager.RaiseSceneLoaded(activeScene);
         }
@@ -354,9 +354,8 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; }
-        public int buildIndex { get; }
 
-        internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
+        internal Scene(string name) { this.name = name; }
     }
 
     public enum LoadSceneMode { Single, Additive }

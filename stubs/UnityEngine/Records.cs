@@ -29,7 +29,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => _parameters[name] = value;
         public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public float GetFloat(string name) => _parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
 
         internal override void OnCloned()
         {
