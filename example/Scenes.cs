@@ -226,7 +226,7 @@ public static class Scenes
 			Mission(MissionType.NearMissCount, 2, "Near misses {0}/{1}", 1000),
 			Mission(MissionType.TightSqueezeCount, 1, "Tight squeezes {0}/{1}", 1500),
 			Mission(MissionType.EdgeLordCount, 1, "Edge jumps {0}/{1}", 1000),
-			Mission(MissionType.SingleDrift, 600, "Drift {1} points in one go", 1500),
+			Mission(MissionType.SingleDrift, 600, "One drift {0}/{1}", 1500),
 			Mission(MissionType.AirTimeCount, 300, "Air points {0}/{1}", 1000),
 			Mission(MissionType.DriftTimeCount, 1000, "Drift points {0}/{1}", 1000),
 			Mission(MissionType.TapeCount, 2, "Tapes {0}/{1}", 1000),
