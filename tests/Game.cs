@@ -64,13 +64,15 @@ static class Game
 	}
 
 	/// <summary>Rides the board over the oldest segment start not yet passed, on the road's own heading.</summary>
-	public static void PassNextSegmentStart()
+	public static void PassNextSegmentStart() => RideThrough(Object.FindObjectsOfType<SegmentStartTrigger>()[0].transform, 2, 9);
+
+	/// <summary>Puts the board some units before a spot on its heading and rides it there at 25 for some frames.</summary>
+	public static void RideThrough(Transform target, float before, int frames)
 	{
-		Transform start = Object.FindObjectsOfType<SegmentStartTrigger>()[0].transform;
-		Board.transform.position = start.position - start.forward * 2 + Vector3.up * -0.25f;
-		Board.transform.rotation = start.rotation;
-		Vector3 v = start.forward * 25;
-		Run(FormattableString.Invariant($"velocity {v.x} {v.y} {v.z}"), "frames 9");
+		Board.transform.position = target.position - target.forward * before + Vector3.up * -0.25f;
+		Board.transform.rotation = target.rotation;
+		Vector3 v = target.forward * 25;
+		Run(FormattableString.Invariant($"velocity {v.x} {v.y} {v.z}"), "frames " + frames);
 	}
 
 	public static GameObject Find(string name) => GameObject.Find(name);

@@ -7,14 +7,7 @@ public class RoadTests
 	static RoadSegment[] Segments => Object.FindObjectsOfType<RoadSegment>();
 	static string[] Names => Segments.Select(s => s.name.Replace("(Clone)", "")).ToArray();
 
-	static void RideInto(string pickUp)
-	{
-		Transform target = Game.Find(pickUp).transform;
-		Game.Board.transform.position = target.position - target.forward * 3 + Vector3.up * -0.25f;
-		Game.Board.transform.rotation = target.rotation;
-		Vector3 v = target.forward * 25;
-		Game.Run(System.FormattableString.Invariant($"velocity {v.x} {v.y} {v.z}"), "frames 12");
-	}
+	static void RideInto(string pickUp) => Game.RideThrough(Game.Find(pickUp).transform, 3, 12);
 
 	[Fact]
 	public void SegmentStartsGrowTheRoadAheadAndDropTheOldest()

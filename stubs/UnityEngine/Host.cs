@@ -119,7 +119,8 @@ namespace UnityEngine
             if (pendingScene >= 0) LoadNow();
         }
 
-        static IEnumerable<GameObject> Live() => objects.ToList().Where(g => g.activeInHierarchy);
+        /// <summary>A snapshot of the objects active in the scene.</summary>
+        internal static List<GameObject> Live() => objects.Where(g => g.activeInHierarchy).ToList();
 
         static void ForEachScript(string method)
         {
@@ -253,9 +254,7 @@ namespace UnityEngine
 
         internal static void Quit()
         {
-            foreach (GameObject go in Live())
-                foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
-                    Call(mb, "OnApplicationQuit", null);
+            foreach (GameObject go in Live()) go.SendMessage("OnApplicationQuit");
             Running = false;
         }
     }

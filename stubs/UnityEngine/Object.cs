@@ -53,7 +53,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Host.objects.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+            Host.Live().SelectMany(g => g.components).OfType<T>().ToArray();
 
         public override string ToString() => name;
     }
