@@ -39,7 +39,7 @@ public class Leaderboard : MonoBehaviour {
 	{
 		string name = PlayerPrefs.GetString("LeaderboardInitials");
 		float score = PlayerPrefs.GetFloat("LocalHighScore");
-		string url = getRankUrl + "?score=" + UnityWebRequest.EscapeURL(score.ToString());
+		string url = getRankUrl + "?score=" + UnityWebRequest.EscapeURL(score.ToString("0"));
 
 		UnityWebRequest getRankRequest = UnityWebRequest.Get(url);
 

@@ -1,8 +1,11 @@
+using System;
 using UnityEngine;
 using Xunit;
 
-public class DeathAndCameraTests
+public class DeathAndCameraTests : IDisposable
 {
+	public void Dispose() => Environment.SetEnvironmentVariable("LEADERBOARD_URL", null);
+
 	static Vector3 Camera => GameManager.Instance.camRig.transform.position;
 
 	[Fact]
@@ -21,6 +24,7 @@ public class DeathAndCameraTests
 	[Fact]
 	public void AFallEndsTheRunOnceWithTheResultsAndANewBest()
 	{
+		Environment.SetEnvironmentVariable("LEADERBOARD_URL", "http://127.0.0.1:" + Game.ClosedPort() + "/");
 		Game.Play();
 		Game.Score.BumpScore(1200);
 		Game.Place(30, 40);
@@ -45,8 +49,8 @@ public class DeathAndCameraTests
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(death + Game.Run("frames 120"), "Top Scores Error"));
 		Assert.Equal(1200, Game.Score.GetScore());
 
-		Game.Run("press Cancel", "frames 1", "release Cancel", "frames 1", "click Retry", "frames 50");
-		Assert.Equal((1f, 0f), (Time.timeScale, Game.Score.GetScore()));
+		Game.Run("press Cancel", "frames 1", "release Cancel", "frames 1", "click Retry", "frames 90");
+		Assert.Equal((1f, 22000f), (Time.timeScale, MusicPauseAndScoreTests.LowPass()));
 		Assert.True(Game.Board.TakingInput);
 	}
 

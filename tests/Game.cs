@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -16,11 +18,22 @@ static class Game
 		Player.Boot();
 	}
 
-	/// <summary>From the title screen into a run, past the tape intro.</summary>
-	public static void Play(string mode = "Original")
+	/// <summary>From the title screen into a run with a saved best, past the tape intro unless fewer frames are given.</summary>
+	public static string Play(string mode = "Original", int frames = 320, float best = 0)
 	{
 		Boot();
-		Run("frames 130", "click Start", "click " + mode, "frames 320");
+		PlayerPrefs.SetFloat("LocalHighScore", best);
+		return Run("frames 130", "click Start", "click " + mode, "frames " + frames);
+	}
+
+	/// <summary>A port on this machine that nothing listens on.</summary>
+	public static int ClosedPort()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
 	}
 
 	public static string Run(params string[] commands)

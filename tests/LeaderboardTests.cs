@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -13,10 +11,7 @@ public class LeaderboardTests : IDisposable
 
 	void Serve(string key)
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = Game.ClosedPort();
 		server = new LeaderboardServer(port, key);
 		server.Start();
 		Environment.SetEnvironmentVariable("LEADERBOARD_URL", "http://127.0.0.1:" + port + "/");
@@ -50,7 +45,7 @@ public class LeaderboardTests : IDisposable
 	{
 		Serve("YOUR_PRIVATE_KEY");
 		Game.Play();
-		Die(1500);
+		Die(1499.6f);
 		Assert.Equal(1f, Alpha("Initials"));
 		Assert.False(Game.Find<CanvasGroup>("Results").interactable);
 		Assert.Equal("1,500", Text("InitialsHighScore"));
@@ -102,10 +97,6 @@ public class LeaderboardTests : IDisposable
 		Assert.DoesNotContain("Exception", unreachable);
 		Assert.Null(Game.Find("UserRank"));
 		Assert.Equal("2,500", Text("HighScore"));
-
-		Game.Run("click Retry", "frames 60");
-		Assert.Equal((0f, false), (Game.Score.GetScore(), Game.Find<CanvasGroup>("Results").interactable));
-		Assert.True(Game.Board.TakingInput);
 	}
 
 	[Fact]

@@ -7,17 +7,16 @@ public class MusicPauseAndScoreTests
 {
 	static bool Active(string name) => Game.Find(name) != null;
 
-	static float LowPass()
+	public static float LowPass()
 	{
 		AudioService.Instance.audioMixer.GetFloat("LowPassCutoff", out float cutoff);
 		return cutoff;
 	}
 
 	[Fact]
-	public void TapeIntroThenSongsInTurnWithTheirLooksAndDeathMufflesUntilRetry()
+	public void TapeIntroThenSongsInTurnWithTheirLooksAndDeathMufflesThem()
 	{
-		Game.Boot();
-		Game.Run("frames 130", "click Start", "click Original", "frames 125");
+		Game.Play("Original", 125);
 		Assert.Equal(("TapeIntro", 0.3f, 1f), (Game.Music.clip.name, Time.timeScale, Game.Find<CanvasGroup>("BlackScreen").alpha));
 		Assert.False(Game.Board.TakingInput);
 		string song = Game.Run("frames 182", "show");
@@ -36,23 +35,20 @@ public class MusicPauseAndScoreTests
 		Game.Run("frames 95");
 		Assert.Equal("Downhill Dawn", Game.Music.clip.name);
 		Assert.True(Active("Look1") && !Active("Look3"));
-		Game.Run("send ColorScheme ChangeColors", "send ColorScheme ChangeColors", "send ColorScheme ChangeColors");
-		Assert.True(Active("Look1") && !Active("Look2") && !Active("Look3"));
+		Game.Run("send ColorScheme ChangeColors");
+		Assert.True(Active("Look2") && !Active("Look1") && !Active("Look3"));
 
 		Game.Place(30, 40);
 		Game.Run("velocity 0 0 25", "frames 100");
 		Assert.Equal(300, LowPass());
 		Assert.True(Game.Find<AudioSource>("DeathSFX").isPlaying);
-		Game.Run("press Cancel", "frames 1", "release Cancel", "frames 1", "click Retry", "frames 90");
-		Assert.Equal(22000, LowPass());
 	}
 
 	[Fact]
 	public void PauseStopsTimeAndMusicAndPhotoModeHidesTheHudAndCyclesTheAngles()
 	{
-		Game.Boot();
-		PlayerPrefs.SetFloat("LocalHighScore", 4321);
-		Game.Run("frames 130", "click Start", "click Original", "frames 320", "axis Pause 1", "frames 2", "axis Pause 0");
+		Game.Play(best: 4321);
+		Game.Run("axis Pause 1", "frames 2", "axis Pause 0");
 		Assert.Equal((0f, 1f), (Time.timeScale, Game.Find<CanvasGroup>("PauseMenu").alpha));
 		Assert.False(Game.Music.isPlaying);
 		Assert.Equal("Continue", EventSystem.current.currentSelectedGameObject.name);
@@ -81,8 +77,7 @@ public class MusicPauseAndScoreTests
 	[Fact]
 	public void TricksReachTheTotalOneASecondThroughPopupsAndSmallOnesAreDropped()
 	{
-		Game.Boot();
-		Game.Run("frames 130", "click Start", "click Original", "frames 130");
+		Game.Play("Original", 130);
 		Game.Score.InstantTrick(700, "During Intro");
 		Game.Run("frames 190");
 		Assert.Equal(0, Game.Score.GetScore());

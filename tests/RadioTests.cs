@@ -11,8 +11,7 @@ public class RadioTests
 	[Fact]
 	public void RadioModePlaysStationsWithLooksChangesOnTapesAndStopsOnExit()
 	{
-		Game.Boot();
-		Game.Run("frames 130", "click Start", "click Radio", "frames 200");
+		Game.Play("Radio", 200);
 		RadioService radio = RadioService.Instance;
 		AudioSource station = Game.Find<SimplePlayer>("RadioPlayer").Source;
 		Text song = Game.Find<Text>("SongName");

@@ -69,8 +69,7 @@ public class TitleAndSessionTests
 	[Fact]
 	public void SessionsAreReportedOnStartRetryExitAndQuit()
 	{
-		Game.Boot();
-		string started = Game.Run("frames 130", "click Start", "click Original", "frames 320");
+		string started = Game.Play();
 		Assert.Contains("Analytics level_start level_index=1 game_mode=original", started);
 		Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 

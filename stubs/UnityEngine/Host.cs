@@ -328,7 +328,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform { OSXEditor, WindowsEditor, LinuxEditor, LinuxPlayer, WebGLPlayer }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -357,7 +357,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { this.name = name; }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {

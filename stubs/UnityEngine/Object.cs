@@ -181,8 +181,8 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public string tag => gameObject.tag;
+        public override string name => gameObject.name;
 
         internal override bool Dead => destroyed || gameObject.destroyed;
 
@@ -271,8 +271,7 @@ namespace UnityEngine
         /// <summary>Turns about an axis given in local space.</summary>
         public void Rotate(Vector3 axis, float angle) => rotation = rotation * Quaternion.AngleAxis(angle, axis);
 
-        public void Translate(Vector3 translation, Space relativeTo) =>
-            position += relativeTo == Space.World ? translation : rotation * translation;
+        public void Translate(Vector3 translation, Space relativeTo) => position += translation;
 
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
     }
@@ -282,7 +281,7 @@ namespace UnityEngine
         public Vector2 anchoredPosition;
     }
 
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public class YieldInstruction { }
 

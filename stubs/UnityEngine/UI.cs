@@ -90,9 +90,8 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem) { }
     }
 
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
     public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
