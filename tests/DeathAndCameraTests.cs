@@ -50,7 +50,7 @@ public class DeathAndCameraTests : IDisposable
 		Assert.Equal(1200, Game.Score.GetScore());
 
 		Game.Run("press Cancel", "frames 1", "release Cancel", "frames 1", "click Retry", "frames 90");
-		Assert.Equal((1f, 22000f), (Time.timeScale, MusicPauseAndScoreTests.LowPass()));
+		Assert.Equal((1f, 22000f), (Time.timeScale, Game.LowPass()));
 		Assert.True(Game.Board.TakingInput);
 	}
 

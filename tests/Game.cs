@@ -93,4 +93,10 @@ static class Game
 	public static LongBoardControls Board => GameManager.Instance.longBoardCTRL;
 	public static ScoreSystem Score => GameManager.Instance.scoreSystem;
 	public static AudioSource Music => AudioService.Instance.GetComponent<AudioSource>();
+
+	public static float LowPass()
+	{
+		AudioService.Instance.audioMixer.GetFloat("LowPassCutoff", out float cutoff);
+		return cutoff;
+	}
 }

@@ -7,12 +7,6 @@ public class MusicPauseAndScoreTests
 {
 	static bool Active(string name) => Game.Find(name) != null;
 
-	public static float LowPass()
-	{
-		AudioService.Instance.audioMixer.GetFloat("LowPassCutoff", out float cutoff);
-		return cutoff;
-	}
-
 	[Fact]
 	public void TapeIntroThenSongsInTurnWithTheirLooksAndDeathMufflesThem()
 	{
@@ -40,7 +34,7 @@ public class MusicPauseAndScoreTests
 
 		Game.Place(30, 40);
 		Game.Run("velocity 0 0 25", "frames 100");
-		Assert.Equal(300, LowPass());
+		Assert.Equal(300, Game.LowPass());
 		Assert.True(Game.Find<AudioSource>("DeathSFX").isPlaying);
 	}
 
