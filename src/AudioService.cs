@@ -54,6 +54,7 @@ public class AudioService : MonoBehaviour
 
 		_isInitialized = true;
 
+		SceneManager.sceneLoaded -= OnSceneLoaded;
 		SceneManager.sceneLoaded += OnSceneLoaded;
 
 		circleTransitionAnimator.SetBool("Closed", true);

@@ -64,7 +64,7 @@ public class BoardMovement : MonoBehaviour
             // curve.
             bVelocity -= Mathf.Sign(bVelocity) * Time.deltaTime * (1 - tractionCurve.Evaluate(Mathf.Abs(boardDirDot))) * 0.0005f;
 
-            // On entering goofy, the sign of bVelocity is inverted.
+            // On entering or leaving goofy, the sign of bVelocity is inverted.
             if (Mathf.Sign(fTracksPoint.position.y - bTracksPoint.position.y) < 0 && goofy == false)
             {
                 goofy = true;
@@ -73,7 +73,7 @@ public class BoardMovement : MonoBehaviour
             else if (Mathf.Sign(fTracksPoint.position.y - bTracksPoint.position.y) > 0 && goofy == true)
             {
                 goofy = false;
-                bVelocity *= 1;
+                bVelocity *= -1;
             }
 
             frdNoY = new Vector3(transform.forward.x * bVelocity, RB.velocity.y, transform.forward.z * bVelocity);

@@ -47,6 +47,6 @@ public class ButtonSFX : MonoBehaviour, ISelectHandler, IPointerEnterHandler, IP
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
-		PlaySound(highlightAudioClip);
+		PlaySound(clickAudioClip);
 	}
 }

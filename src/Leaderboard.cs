@@ -41,7 +41,7 @@ public class Leaderboard : MonoBehaviour {
 		float score = PlayerPrefs.GetFloat("LocalHighScore");
 		string url = getRankUrl + "?score=" + UnityWebRequest.EscapeURL(score.ToString("0"));
 
-		UnityWebRequest getRankRequest = UnityWebRequest.Get(url);
+		using UnityWebRequest getRankRequest = UnityWebRequest.Get(url);
 
 		yield return getRankRequest.SendWebRequest();
 
@@ -142,7 +142,7 @@ public class Leaderboard : MonoBehaviour {
 		string url = addScoreUrl + "?name=" + UnityWebRequest.EscapeURL(name) +
 		               "&score=" + UnityWebRequest.EscapeURL(score) +
 		               "&hash=" + hash;
-		UnityWebRequest addScoreRequest = UnityWebRequest.Get(url);
+		using UnityWebRequest addScoreRequest = UnityWebRequest.Get(url);
 
 		yield return addScoreRequest.SendWebRequest();
 
@@ -157,7 +157,7 @@ public class Leaderboard : MonoBehaviour {
 
 	IEnumerator C_GetTopScores()
 	{
-		UnityWebRequest topScoresRequest = UnityWebRequest.Get(topScoresUrl);
+		using UnityWebRequest topScoresRequest = UnityWebRequest.Get(topScoresUrl);
 
 		yield return topScoresRequest.SendWebRequest();
 

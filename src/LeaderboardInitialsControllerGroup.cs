@@ -72,6 +72,7 @@ public class LeaderboardInitialsControllerGroup : MonoBehaviour
 				{
 					nameEntryTexts[currentEntryIndex].text = allowedCharacters[currentLetterIndex];
 				}
+				currentLetterIndex = Array.IndexOf(allowedCharacters, nameEntryTexts[currentEntryIndex].text);
 
 				Vector2 currentTextPosition = nameEntryTexts[currentEntryIndex].GetComponent<RectTransform>().anchoredPosition;
 				Vector2 trianglesNewPosition = new Vector2(currentTextPosition.x, trianglesRectTransform.anchoredPosition.y);
@@ -93,6 +94,7 @@ public class LeaderboardInitialsControllerGroup : MonoBehaviour
 				return;
 			}
 
+			currentLetterIndex = Array.IndexOf(allowedCharacters, nameEntryTexts[currentEntryIndex].text);
 			Vector2 currentTextPosition = nameEntryTexts[currentEntryIndex].GetComponent<RectTransform>().anchoredPosition;
 			Vector2 trianglesNewPosition = new Vector2(currentTextPosition.x, trianglesRectTransform.anchoredPosition.y);
 			trianglesRectTransform.anchoredPosition = trianglesNewPosition;

@@ -50,6 +50,7 @@ public class LongBoardControls : MonoBehaviour
 
 
     bool unlockSpeedLimit = false;
+    bool pushQueued = false;
 
     [HideInInspector]
     public bool grounded;
@@ -151,6 +152,13 @@ public class LongBoardControls : MonoBehaviour
         else
         {
             lStickInput = Vector2.zero;
+        }
+
+        // Kept for the next physics step, so a tap is neither missed nor applied twice. While time
+        // is stopped, Push belongs to photo mode.
+        if (Input.GetButtonDown("Push") && Time.timeScale > 0)
+        {
+            pushQueued = true;
         }
 
         // Pushing forward past 0.6 lifts the topSpeed cap on tilt push. The maxSpeed slowdown
@@ -287,7 +295,7 @@ public class LongBoardControls : MonoBehaviour
 
         // Slide eases back toward slideVal faster when the board points along its motion and when
         // it is slow.
-        LslideVal = Mathf.Lerp(LslideVal, slideVal, Time.deltaTime * tractionCurve.Evaluate(dirDotABS) * 0.5f + tractionCurve.Evaluate(1 - speed0to1) * 0.2f);
+        LslideVal = Mathf.Lerp(LslideVal, slideVal, Time.deltaTime * (tractionCurve.Evaluate(dirDotABS) * 0.5f + tractionCurve.Evaluate(1 - speed0to1) * 0.2f));
 
         if (Physics.Raycast(fTracksPoint.position, -transform.up, 0.5f) && Physics.Raycast(bTracksPoint.position, -transform.up, 0.5f))
         {
@@ -338,7 +346,7 @@ public class LongBoardControls : MonoBehaviour
             fVelosity = RB.velocity;
             LslideVal = 0.98f;
             RB.angularDrag = 5;
-            airRotDegCounter += RB.angularVelocity.y;
+            airRotDegCounter += RB.angularVelocity.y * Mathf.Rad2Deg * Time.deltaTime;
         }
 
         // Obstacles within 2.1 units on both sides score Tight Squeeze; the tag test uses the
@@ -490,7 +498,7 @@ public class LongBoardControls : MonoBehaviour
             if (!doOneEighty)
             {
                 // Turn rate drops near standstill and is full from 0.5 units/s upward.
-                transform.Rotate(transform.up, currentTurnPower * Time.fixedDeltaTime * lStickInputLerped.x * Mathf.Clamp01(RB.velocity.magnitude + 0.5f));
+                transform.Rotate(Vector3.up, currentTurnPower * Time.fixedDeltaTime * lStickInputLerped.x * Mathf.Clamp01(RB.velocity.magnitude + 0.5f));
             }
             else
             {
@@ -508,15 +516,16 @@ public class LongBoardControls : MonoBehaviour
         else
         {
             // Airborne steering uses torque, and any 180 is cancelled.
-            RB.AddRelativeTorque(transform.up * lStickInputLerped.x * turnAirPower, ForceMode.Acceleration);
+            RB.AddRelativeTorque(Vector3.up * lStickInputLerped.x * turnAirPower, ForceMode.Acceleration);
             doOneEighty = false;
         }
 
-        if (Input.GetButtonDown("Push") && speed0to1 < 0.5f)
+        if (pushQueued && speed0to1 < 0.5f)
         {
             // Push adds 3 units/s forward, only below half of top speed.
             RB.velocity += transform.forward * 3;
         }
+        pushQueued = false;
 
         // Nearly stopped on a downhill tilt: set 3 units/s along the current riding direction so
         // the board does not stall.
@@ -530,6 +539,6 @@ public class LongBoardControls : MonoBehaviour
     {
         // Near-full slide, so the board keeps its path while it rotates.
         LslideVal = 0.99f;
-        transform.Rotate(transform.up, oneEightyRotationSpeed * Time.fixedDeltaTime * Mathf.Clamp01(RB.velocity.magnitude + 0.5f) * startOneEightyDir);
+        transform.Rotate(Vector3.up, oneEightyRotationSpeed * Time.fixedDeltaTime * Mathf.Clamp01(RB.velocity.magnitude + 0.5f) * startOneEightyDir);
     }
 }

@@ -9,6 +9,7 @@ public class ObjectiveNotification : MonoBehaviour
 
     public void EnableNotification(Mission mission)
     {
+        CancelInvoke("DismissNotification");
         animator.SetBool("Complete", false);
         animator.SetBool("Enabled", true);
         objectiveDescriptionText.text = string.Format(mission.descriptionFormat, mission.currentValue, mission.targetValue);

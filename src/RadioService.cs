@@ -51,6 +51,12 @@ public class RadioService : MonoBehaviour
         simplePlayer.OnRecordChange += OnRecordChange;
     }
 
+    private void OnDisable()
+    {
+        simplePlayer.OnAudioStart -= OnAudioHasStarted;
+        simplePlayer.OnRecordChange -= OnRecordChange;
+    }
+
     public void Initialize()
     {
         _firstSong = true;

@@ -93,6 +93,11 @@ public class ScoreSystem : MonoBehaviour
 
         counterAudioSource.Stop();
 
+        if (cancelTrick)
+        {
+            return;
+        }
+
         float trickScore = _currentUpdateTrickScore;
 
         // The trick is queued even when its score is below the minimum; the filtering happens

@@ -90,5 +90,10 @@ public class MusicPauseAndScoreTests
 		Game.Run("frames 30");
 		Assert.Equal(540, Game.Score.GetScore());
 		Assert.Contains("Score: 540", Game.Run("show"));
+
+		Game.Score.StartTrick("Bail");
+		Game.Run("frames 60");
+		Game.Score.EndTrick(true);
+		Assert.DoesNotContain("Bail", Game.Run("frames 90", "show"));
 	}
 }

@@ -35,6 +35,14 @@ public class OtherControllerTests
 		Assert.Equal(0, board.transform.position.x, 3);
 		Game.Run("axis Horizontal 1", "frames 30");
 		Assert.True(board.transform.forward.x > 0.05f);
+
+		Game.Run("axis Horizontal 0");
+		board.transform.rotation = Quaternion.Euler(-10, 180, 0);
+		Game.Run("frames 30");
+		Assert.True(movement.RB.velocity.z > 1);
+		board.transform.rotation = Quaternion.Euler(10, 0, 0);
+		Game.Run("frames 30");
+		Assert.True(movement.RB.velocity.z > 1);
 	}
 
 	[Fact]

@@ -12,8 +12,11 @@ public class RideTests
 	{
 		Game.Play();
 		Game.Track();
-		Game.Run("press Push", "frames 1", "release Push", "frames 1");
-		Assert.Equal(8, Speed, 1);
+		for (int phase = 0; phase < 6; phase++)
+		{
+			Game.Run("velocity 0 0 5", "frames 1", "press Push", "frames 1", "release Push", "frames 3");
+			Assert.Equal(8, Speed, 1);
+		}
 		Game.Run("velocity 0 0 25", "axis Horizontal 1", "frames 30", "axis Horizontal 0", "press Push", "frames 2");
 		Assert.True(Game.Board.transform.forward.x > 0.05f);
 		Assert.True(Game.Board.dirDot > 0.95f);
@@ -71,10 +74,18 @@ public class RideTests
 	{
 		Game.Play();
 		Game.Track();
-		Game.Place(0, 600, 3);
-		Game.Run("velocity 0 0 25", "axis Horizontal 1", "frames 20", "axis Horizontal 0", "frames 10");
-		Game.Board.transform.position = new Vector3(Game.Board.transform.position.x, 0.25f, Game.Board.transform.position.z);
-		Assert.Contains("TrickName: Air 180", Game.Run("frames 30", "show"));
+		string SpinAndLand(int frames)
+		{
+			Game.Place(0, 600, 3);
+			Game.Run("velocity 0 0 25", "axis Horizontal 1", "frames " + frames, "axis Horizontal 0", "frames 10");
+			Game.Board.transform.position = new Vector3(Game.Board.transform.position.x, 0.25f, Game.Board.transform.position.z);
+			return Game.Run("frames 30", "show");
+		}
+		Assert.Contains("TrickName: Air 180", SpinAndLand(20));
+		Game.Run("frames 240");
+		string turnedAbout675 = SpinAndLand(66);
+		Assert.Contains("TrickName: Air 360", turnedAbout675);
+		Assert.DoesNotContain("Air 720", turnedAbout675);
 		Game.Run("frames 240");
 
 		Game.Block("Cone", new Vector3(1.5f, 0.5f, 720), Vector3.one);

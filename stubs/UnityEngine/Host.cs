@@ -223,6 +223,8 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float seconds) => _invokes.Add((owner, method, time + seconds));
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method) => _invokes.RemoveAll(i => i.owner == owner && i.method == method);
+
         internal static void ScheduleDestroy(Object obj, float seconds) => _destroys.Add((obj, time + seconds));
 
         static void DestroyNow(Object obj)
@@ -230,6 +232,7 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
+                foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().Where(mb => mb.isActiveAndEnabled)) Call(mb, "OnDisable", null);
                 go.transform.SetParentLocal(null);
                 go.destroyed = true;
                 objects.Remove(go);

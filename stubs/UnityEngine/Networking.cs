@@ -13,7 +13,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         readonly string _url;
@@ -24,6 +24,9 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
         UnityWebRequest(string url) { _url = url; }
+
+        /// <summary>Nothing native is held here: the response is read and released when the request is sent.</summary>
+        public void Dispose() { }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
 

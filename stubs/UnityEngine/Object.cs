@@ -217,6 +217,8 @@ namespace UnityEngine
 
         /// <summary>Calls the method of that name on this script after the given scaled seconds.</summary>
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
+
+        public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
     }
 
     public class Transform : Component
