@@ -28,16 +28,14 @@ public class UnityAnalyticsManager : MonoBehaviour {
 
     public void ReportLevelStart(int index, string gameMode)
     {
-        int customIndex = index;
         // The game mode is attached as a custom parameter on the level start event.
-        AnalyticsEvent.LevelStart(customIndex, new Dictionary<string, object> { { "game_mode", gameMode } });
+        AnalyticsEvent.LevelStart(index, new Dictionary<string, object> { { "game_mode", gameMode } });
     }
 
     public void ReportLevelComplete(int index, int score, int secondsPlayed, string exitReason)
     {
-        int customIndex = index;
         // The score, play time and exit reason are sent as custom parameters.
-        AnalyticsEvent.LevelComplete(customIndex, new Dictionary<string, object> {
+        AnalyticsEvent.LevelComplete(index, new Dictionary<string, object> {
                     { "score", score },
                     { "seconds_played", secondsPlayed },
                     { "exit_reason", exitReason } });
