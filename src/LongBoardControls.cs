@@ -324,7 +324,7 @@ public class LongBoardControls : MonoBehaviour
             grounded = true;
 
             // Velocity along the heading. FixedUpdate blends toward it, which is what gives grip.
-            fVelosity = Vector3.Project(new Vector3(RB.velocity.x, RB.velocity.y, RB.velocity.z), transform.forward);
+            fVelosity = Vector3.Project(RB.velocity, transform.forward);
 
             tiltVal = (bTracksPoint.position.y - fTracksPoint.position.y);
 
