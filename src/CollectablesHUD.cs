@@ -104,7 +104,7 @@ public class CollectablesHUD : MonoBehaviour
 		float fillDuration = 0.2f;
 
 		float currentFill = wheelFillImage.fillAmount;
-		float targetFill = (float)_currentPoints / (float)pointsToCompleteWheel;
+		float targetFill = (float)_currentPoints / pointsToCompleteWheel;
 
 		for (float t = 0; t <= 1; t += (Time.deltaTime / fillDuration))
 		{
