@@ -21,7 +21,7 @@ public class RoadGenerator : MonoBehaviour
     private bool turnedRight = false;
     private RoadSegment currentSegment;
     
-    private GameObject x;
+    private GameObject newSegment;
 
     public GameObject tapeSegment;
     private int tapeFreqCounter = 0;
@@ -82,33 +82,33 @@ public class RoadGenerator : MonoBehaviour
         // pickup by one segment.
         if (tapeFreqCounter == TapeFreq)
         {
-            x = Instantiate(tapeSegment, currentSegment.endPosition.transform.position,
+            newSegment = Instantiate(tapeSegment, currentSegment.endPosition.transform.position,
                 currentSegment.endPosition.transform.rotation);
-            currentSegment = x.GetComponent<RoadSegment>();
+            currentSegment = newSegment.GetComponent<RoadSegment>();
             tapeFreqCounter = 0;
         }
         else if(objectiveFreqCounter == objectiveFreq)
         {
-            x = Instantiate(objectiveSegment, currentSegment.endPosition.transform.position, 
+            newSegment = Instantiate(objectiveSegment, currentSegment.endPosition.transform.position, 
                 currentSegment.endPosition.transform.rotation);
-            currentSegment = x.GetComponent<RoadSegment>();
+            currentSegment = newSegment.GetComponent<RoadSegment>();
             objectiveFreqCounter = 0;
         }
         else if (bbRaccoonCounter == bbRaccoonFreq)
         {
-            x = Instantiate(babyRaccoonPickupSegment[Random.Range(0, babyRaccoonPickupSegment.Length)], 
+            newSegment = Instantiate(babyRaccoonPickupSegment[Random.Range(0, babyRaccoonPickupSegment.Length)], 
                 currentSegment.endPosition.transform.position, 
                 currentSegment.endPosition.transform.rotation);
-            currentSegment = x.GetComponent<RoadSegment>();
+            currentSegment = newSegment.GetComponent<RoadSegment>();
             bbRaccoonCounter = 0;
 
         }
         else if (bbRaccoonDeliveryCounter == bbRaccoonDeliveryDistance && !bbRaccoonDropOffMade)
         {
-            x = Instantiate(babyRaccoonDropOffSegment, 
+            newSegment = Instantiate(babyRaccoonDropOffSegment, 
                 currentSegment.endPosition.transform.position,
                 currentSegment.endPosition.transform.rotation);
-            currentSegment = x.GetComponent<RoadSegment>();
+            currentSegment = newSegment.GetComponent<RoadSegment>();
             bbRaccoonDeliveryCounter = 0;
             bbRaccoonDropOffMade = true;
         }
@@ -118,22 +118,22 @@ public class RoadGenerator : MonoBehaviour
             // does not curl back on itself.
             if (Random.Range(0, 2) == 0)
             {
-                x = Instantiate(segments[Random.Range(0, segments.Length)],
+                newSegment = Instantiate(segments[Random.Range(0, segments.Length)],
                     currentSegment.endPosition.transform.position, currentSegment.endPosition.transform.rotation);
-                currentSegment = x.GetComponent<RoadSegment>();
+                currentSegment = newSegment.GetComponent<RoadSegment>();
             }
             else if (turnedRight)
             {
-                x = Instantiate(leftSegments[Random.Range(0, leftSegments.Length)],
+                newSegment = Instantiate(leftSegments[Random.Range(0, leftSegments.Length)],
                     currentSegment.endPosition.transform.position, currentSegment.endPosition.transform.rotation);
-                currentSegment = x.GetComponent<RoadSegment>();
+                currentSegment = newSegment.GetComponent<RoadSegment>();
                 turnedRight = false;
             }
             else
             {
-                x = Instantiate(rightSegments[Random.Range(0, rightSegments.Length)],
+                newSegment = Instantiate(rightSegments[Random.Range(0, rightSegments.Length)],
                     currentSegment.endPosition.transform.position, currentSegment.endPosition.transform.rotation);
-                currentSegment = x.GetComponent<RoadSegment>();
+                currentSegment = newSegment.GetComponent<RoadSegment>();
                 turnedRight = true;
             }
 
