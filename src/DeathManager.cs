@@ -60,7 +60,7 @@ public class DeathManager : MonoBehaviour
             raccoon.AddComponent<Rigidbody>();
             raccoon.GetComponent<Rigidbody>().velocity = LBC.RB.velocity;
             LBC.RB.velocity = -LBC.RB.velocity * 0.5f;
-            LBC.RB.AddForceAtPosition(transform.up * 300, LBC.bTracksPoint.transform.position, ForceMode.Impulse);
+            LBC.RB.AddForceAtPosition(transform.up * 300, LBC.bTracksPoint.position, ForceMode.Impulse);
             // Stops any drift rumble still running from SetRumble.
             XInputDotNetPure.GamePad.SetVibration(XInputDotNetPure.PlayerIndex.One, 0, 0);
             GameManager.Instance.camRig.PlayerDied = true;

@@ -29,7 +29,7 @@ public class LeaderboardInitialsGroup : MonoBehaviour
 		canvasGroup.blocksRaycasts = true;
 
 		EventSystem.current.SetSelectedGameObject(null);
-		EventSystem.current.SetSelectedGameObject(initialsInputFieldObject.gameObject);
+		EventSystem.current.SetSelectedGameObject(initialsInputFieldObject);
 	}
 
 	public void CloseGroupOk()
