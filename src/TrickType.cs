@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Instant appears to match scoreSystem.InstantTrick.
+/// Normal is a timed trick from StartTrick and EndTrick; Instant comes from ScoreSystem.InstantTrick.
 /// </summary>
 public enum TrickType
 {
